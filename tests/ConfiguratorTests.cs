@@ -134,8 +134,8 @@ namespace Configurator.Tests
             ConfiguratorSettings settings = new ConfiguratorSettings(file);
             XmlDocument doc = ConfiguratorBase.LoadXmlFile(file);
 
-            ConfiguratorBase.LoadProfileInfo(ConfiguratorBase.LoadWorkingProfile(doc.SelectSingleNode("//Profile[@ID='P2']"), settings), settings);
-            ConfiguratorBase.LoadProfileInfo(doc.SelectSingleNode("//Profile[@ID='P1']"), settings);
+            ConfiguratorBase.LoadProfileInfo(ConfiguratorBase.LoadWorkingProfile(ConfiguratorBase.GetProfileById(doc, "P2"), settings), settings);
+            ConfiguratorBase.LoadProfileInfo(ConfiguratorBase.GetProfileById(doc, "P1"), settings);
 
             Assert.Equal("P1", settings.Profile.Id);
             Assert.Equal("1.0", settings.Profile.Version);
