@@ -152,7 +152,7 @@ namespace Configurator
         {
             // The absolute path matches only Profile elements that are direct children of a
             // ProfileSet root element in the node's document, whichever node is passed in.
-            if (node != null && node.SelectSingleNode(string.Format("/ProfileSet/Profile[@type='{0}']", profileType)) != null)
+            if (node != null && node.SelectSingleNode(string.Format("/ProfileSet/Profile[@type={0}]", XPathLiteral(profileType))) != null)
                 return true;
             return false;
         }
@@ -256,7 +256,8 @@ namespace Configurator
                         XmlReader xr = XmlReader.Create(fileToValidate, settings);
 
                         XmlDocument doc = new XmlDocument();
-                        doc.Load(xr);
+                        using (xr)
+                            doc.Load(xr);
 
                         doc.Validate(veh);
                         if (_flagValidate != 0)
@@ -298,14 +299,14 @@ namespace Configurator
                 case XmlSeverityType.Error:
                     MessageBox.Show(string.Format("Error: {0}", e.Message), 
                         "ErrorMsg");
-                    Console.WriteLine(string.Format("Error: {0}", e.Message),"ErrorMsg");
+                    Console.WriteLine("Error: {0}", e.Message);
                     _flagValidate = 2;
                     break;
 
                 case XmlSeverityType.Warning :
                     MessageBox.Show(string.Format("Error: {0}", e.Message),
                                 "ErrorMsg");
-                    Console.WriteLine(string.Format("Warning {0}", e.Message),"ErrorMsg");
+                    Console.WriteLine("Warning {0}", e.Message);
                     _flagValidate = 1;
                     break;
                 default :
@@ -328,19 +329,29 @@ namespace Configurator
             return xd;
         }
 
+        /// <summary>
+        /// Quotes a value as an XPath string literal, so that an apostrophe in it stays text.
+        /// </summary>
+        /// <param name="value">The value to quote.</param>
+        /// <returns>An XPath expression whose value is the given string.</returns>
+        private static string XPathLiteral(string value)
+        {
+            return string.Format("concat('{0}', '')", value.Replace("'", "', \"'\", '"));
+        }
+
         public static XmlNode GetProfileById(XmlNode node, string id)
         {
             // Searches the whole owning document and returns the first Profile, in document order,
             // whose ID attribute equals id, or null when none matches.
             return node.SelectSingleNode(
-                string.Format("//Profile[@ID='{0}']", id));
+                string.Format("//Profile[@ID={0}]", XPathLiteral(id)));
         }
         public static XmlNode GetProfileByName(XmlNode node, string name)
         {
             // Same whole-document search as GetProfileById, matching on the name attribute
             // instead.
             return node.SelectSingleNode(
-                string.Format("//Profile[@name='{0}']", name));
+                string.Format("//Profile[@name={0}]", XPathLiteral(name)));
         }
 
         /// <summary>
@@ -352,7 +363,7 @@ namespace Configurator
         public static XmlNodeList ProfilesOfType(XmlNode node, string profileType)
         {
             // Whole-document search; when no profile has that type the list is empty.
-            return node.SelectNodes(string.Format("//Profile[@type='{0}']", profileType));
+            return node.SelectNodes(string.Format("//Profile[@type={0}]", XPathLiteral(profileType)));
         }
 
         /// <summary>

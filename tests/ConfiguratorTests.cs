@@ -93,6 +93,9 @@ namespace Configurator.Tests
             Assert.False(ConfiguratorBase.HasProfileOfType(doc, "quick"));
             Assert.Equal(3, ConfiguratorBase.NodeCountItems(doc));
             Assert.Single(ConfiguratorBase.GetItemsBySeverity(doc, "knownIssue").Cast<XmlNode>());
+
+            ((XmlElement)ConfiguratorBase.GetProfileById(doc, "P2")).SetAttribute("name", "Ann's \"Workstation\"");
+            Assert.Same(ConfiguratorBase.GetProfileById(doc, "P2"), ConfiguratorBase.GetProfileByName(doc, "Ann's \"Workstation\""));
         }
 
         [Fact]
