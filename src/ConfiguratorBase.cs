@@ -86,10 +86,10 @@ namespace Configurator
             // Description, documentation or Maintainer child leaves the earlier value in place.
             if (node != null)
             {
-                XmlNode xn = node.SelectSingleNode("Version");
-                XmlNode xn2 = node.SelectSingleNode("Description");
+                XmlNode xnVersion = node.SelectSingleNode("Version");
+                XmlNode xnDescription = node.SelectSingleNode("Description");
                 
-                XmlNode xn3 = node.SelectSingleNode("documentation");
+                XmlNode xnDoc = node.SelectSingleNode("documentation");
 
                 // Grab Maintainer information.
                 XmlNode xnMaint = node.SelectSingleNode("Maintainer");
@@ -102,23 +102,23 @@ namespace Configurator
                     settings.Profile.Name = node.Attributes["name"].Value;
                     settings.Profile.Id = node.Attributes["ID"].Value;
                 }
-                if (xn2 != null)
-                    settings.Profile.Description = xn2.InnerText;
+                if (xnDescription != null)
+                    settings.Profile.Description = xnDescription.InnerText;
 
-                if (xn != null)
-                    settings.Profile.Version = xn.InnerText;
+                if (xnVersion != null)
+                    settings.Profile.Version = xnVersion.InnerText;
 
 
 
-                if (xn3 != null)
+                if (xnDoc != null)
                 {
-                    settings.Profile.Doc = xn3.InnerText;
+                    settings.Profile.Doc = xnDoc.InnerText;
                     // Once documentation has any attributes, both type and description are
                     // required, for the same reason as the profile attributes above.
-                    if (xn3.Attributes != null)
+                    if (xnDoc.Attributes != null)
                     {
-                        settings.Profile.DocType = xn3.Attributes["type"].Value;
-                        settings.Profile.DocDescription = xn3.Attributes["description"].Value;
+                        settings.Profile.DocType = xnDoc.Attributes["type"].Value;
+                        settings.Profile.DocDescription = xnDoc.Attributes["description"].Value;
                     }
                 }
 
@@ -593,17 +593,17 @@ namespace Configurator
         /// <summary>
         /// Inverts the test result when the test node is marked as negated.
         /// </summary>
-        /// <param name="test"></param>
+        /// <param name="result"></param>
         /// <param name="node"></param>
-        private static bool  ProcessTestNegate(bool test, XmlNode node)
+        private static bool  ProcessTestNegate(bool result, XmlNode node)
         {
             // Only a negate attribute inverts the result. Its value goes through
             // Convert.ToBoolean, so "true" or "False" in any case is accepted, while values such
             // as "1" or "yes" throw FormatException.
             if (node.Attributes != null && (node.Attributes["negate"] != null 
                                             && Convert.ToBoolean(node.Attributes["negate"].Value)))
-                test = !test;
-            return test;
+                result = !result;
+            return result;
         }
 
         /// <summary>
@@ -784,9 +784,9 @@ namespace Configurator
             ProcessReportItem(items.item.Append(), pr);
         }
 
-        private static void BuildReportItem(ConfiguratorReporting.manifestType items, ProcessResult pr)
+        private static void BuildReportItem(ConfiguratorReporting.manifestType manifest, ProcessResult pr)
         {
-            ProcessReportItem(items.item.Append(), pr);
+            ProcessReportItem(manifest.item.Append(), pr);
         }
 
         private static void ProcessReportItem(ConfiguratorReporting.itemType item, ProcessResult pr)
