@@ -616,8 +616,6 @@ namespace Configurator
             // Each of type, check, data and value is copied only when its child element exists.
             // type must be an integer string, or Convert.ToInt32 throws FormatException. A null
             // testnode returns test unchanged.
-            TestParameters tp = test;
-        
             if (testnode != null)
             {
                 XmlNode xType = testnode.SelectSingleNode("type");
@@ -626,17 +624,17 @@ namespace Configurator
                 XmlNode xValue = testnode.SelectSingleNode("value");
 
                 if (xType != null)
-                    tp.Type = Convert.ToInt32(xType.InnerText);
+                    test.Type = Convert.ToInt32(xType.InnerText);
 
                 if (xCheck != null)
-                    tp.Check = xCheck.InnerText;
+                    test.Check = xCheck.InnerText;
 
                 if (xData != null)
-                    tp.Data = xData.InnerText;
+                    test.Data = xData.InnerText;
                 if (xValue != null)
-                    tp.Value = xValue.InnerText;
+                    test.Value = xValue.InnerText;
             }
-            return tp;
+            return test;
         }
 
         /// <summary>
@@ -839,10 +837,7 @@ namespace Configurator
                     manifest.name.Value = p[0].Name;
                     manifest.result.Value = p[0].IsGood;
                     for (int i = 1; i < p.Count; i++)
-                    {
-                        ProcessResult pr = p[i];
-                        BuildReportItem(manifest, pr);
-                    }
+                        BuildReportItem(manifest, p[i]);
                 }
                 else
                     BuildReportItem(items,p[0]);
